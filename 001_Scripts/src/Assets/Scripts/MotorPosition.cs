@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class MotorPosition : MonoBehaviour {
+	
+	void OnDrawGizmos() {
+		Gizmos.DrawWireSphere (this.transform.position, 0.5f);
+	}
+	
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
