@@ -67,7 +67,7 @@ namespace UnityEngine
             {
                 Scripts().ForEach(script =>
                 {
-                    Gizmos.color = Color.white;
+                    Gizmos.color = Color.white; //Each script draws in white until it sets a colour
                     Send(script, message);
                 });
             }
