@@ -20,6 +20,7 @@ public class ArduinoHandler : MonoBehaviour
         arduinoPort = new SerialPort("COM" + COMPort, 9600, Parity.None, 8, StopBits.One);
         arduinoPort.Open();
 		arduinoPort.WriteTimeout = 300;
+		arduinoPort.ReadTimeout = 100;
         motorvals = new int[5];
         motorData = new byte[6];
         motorData[0] = (byte)'M';
