@@ -10,6 +10,7 @@ public static class Program
         bool killer = args.Length > 1 && args[1] == "Killer";
         Engine.Load(() => BuildScene(killer));
         Engine.Run(float.Parse(args[0], CultureInfo.InvariantCulture));
+        Engine.Stop(); //Play stops: the scene is unloaded
     }
 
     public static void BuildScene(bool killer) //In creation order: Player.Start must run before ArduinoHandler.Start

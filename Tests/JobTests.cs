@@ -1,7 +1,9 @@
 // One test a job of GAME.md, through the scene that the program builds.
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -17,6 +19,11 @@ public class JobTests
         List<string> motors = play.Received.Where(r => r.StartsWith("M")).ToList();
         Assert.Equal(24, motors.TakeWhile(m => m == "M 255 255 255 255 255").Count());
         Assert.Equal(new[] { "M 30 30 30 30 30" }, motors.Skip(24).Distinct());
+
+        FieldInfo port = typeof(ArduinoHandler).GetField("arduinoPort", BindingFlags.Instance | BindingFlags.NonPublic);
+        ArduinoHandler handler = play.Handler;
+        Engine.Stop(); //Play stops: the port is let go, so the next play can open it
+        Assert.False(((SerialPort)port.GetValue(handler)).IsOpen);
     }
 
     [Fact]

@@ -39,10 +39,14 @@ namespace UnityEngine
             }
         }
 
+        public static void Stop() //Play stops, or the level unloads: every object leaves the scene
+        {
+            scene.ToList().ForEach(Leave);
+        }
+
         static void LoadScene()
         {
-            scene.ForEach(g => g.destroyed = true);
-            scene.Clear();
+            Stop();
             destroyed.Clear();
             touching.Clear();
             levelToLoad = null;
@@ -72,16 +76,19 @@ namespace UnityEngine
                 });
             }
 
-            foreach (GameObject gameObject in destroyed)
-            {
-                gameObject.destroyed = true;
-                scene.Remove(gameObject);
-            }
+            destroyed.Distinct().ToList().ForEach(Leave);
             destroyed.Clear();
             if (levelToLoad != null)
             {
                 LoadScene();
             }
+        }
+
+        static void Leave(GameObject gameObject) //Its scripts get OnDestroy, then it is gone
+        {
+            SendAll(gameObject, "OnDestroy");
+            gameObject.destroyed = true;
+            scene.Remove(gameObject);
         }
 
         static List<MonoBehaviour> Scripts() => scene.Where(g => g.active).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
@@ -108,9 +115,9 @@ namespace UnityEngine
             }
         }
 
-        static void SendAll(GameObject gameObject, string message, object argument)
+        static void SendAll(GameObject gameObject, string message, params object[] arguments)
         {
-            gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(script => Send(script, message, argument));
+            gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(script => Send(script, message, arguments));
         }
 
         static void Send(MonoBehaviour script, string message, params object[] arguments) //Calls the script's method of that name, if it has one

@@ -47,6 +47,14 @@ public class ArduinoHandler : MonoBehaviour {
         player.init(); //Run the led pattern and end at max health
     }
 
+    void OnDestroy()
+    { //Level unloads or play stops: let go of the port, so it can be opened again
+        if (arduinoPort != null)
+        {
+            arduinoPort.Close();
+        }
+    }
+
     void Update()
     {
         if (player && player.health <= 0) //Player exists and has no health left

@@ -28,6 +28,14 @@ public class ArduinoHandler : MonoBehaviour
         Nunchuck = new Nunchuck();
     }
 
+    void OnDestroy()
+    {
+        if (arduinoPort != null)
+        {
+            arduinoPort.Close();
+        }
+    }
+
     void Update()
     {
 		Player player = GameObject.FindWithTag("Player").GetComponent<Player>();

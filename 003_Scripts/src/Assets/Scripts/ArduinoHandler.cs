@@ -29,6 +29,12 @@ public class ArduinoHandler : MonoBehaviour {
 
 		Nunchuck = new Nunchuck ();
 	}
+
+	void OnDestroy () {
+		if (arduinoPort != null) {
+			arduinoPort.Close ();
+		}
+	}
 	
 	// Update is called once per frame
 	void Update () {
