@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System;
 
 public class Player : MonoBehaviour {
 
@@ -132,7 +131,7 @@ public class Player : MonoBehaviour {
 
 	void OnDrawGizmos() {
 		
-		attackData.RemoveAll(new Predicate<PlayerAttackData>(TimeElapsed));
+		attackData.RemoveAll(TimeElapsed);
 
 		Player player = GameObject.FindWithTag("Player").GetComponent<Player> ();
 		foreach(PlayerAttackData p in attackData){
