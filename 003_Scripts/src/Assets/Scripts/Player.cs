@@ -58,14 +58,14 @@ public class Player : MonoBehaviour {
 
 	void CheckForAttack() {
 
-		Vector3 mean = Vector3.zero;
+		Vector3 delta = Vector3.zero;
 		for (int i = 1; i < Accels.Length; ++i) {
-			mean += Accels[i] - Accels[i - 1];
+			delta += Accels[i] - Accels[i - 1];
 		}
 
-		attackPower = Mathf.Abs (mean.magnitude);
+		attackPower = Mathf.Abs (delta.magnitude);
 
-		if (timeSinceAttack > AttackCooldown && Mathf.Abs (mean.magnitude) > AttackThreshold) {
+		if (timeSinceAttack > AttackCooldown && Mathf.Abs (delta.magnitude) > AttackThreshold) {
 			timeSinceAttack = 0;
 			Attack ();
 		}
