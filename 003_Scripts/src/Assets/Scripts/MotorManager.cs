@@ -61,16 +61,15 @@ public class MotorManager : MonoBehaviour {
 					front++;
 				}
 				if (front > 4) front = 0;
-				int rear = front;
-				int right = front - 1;
-				if (right < 0) {
-					right = 4;
+				int rear = front - 1;
+				if (rear < 0) {
+					rear = 4;
 				}
 
 				float frontdelta = angles [front] - enemy_angle;
 				if (frontdelta < 0) frontdelta += 360;
 
-				float rearDelta = enemy_angle - angles [right];
+				float rearDelta = enemy_angle - angles [rear];
 
 				float delta = rearDelta + frontdelta;
 				float ratioToRear = rearDelta / delta;
@@ -80,7 +79,7 @@ public class MotorManager : MonoBehaviour {
 				// Higher distance magnitude means that the enemy is closer and should likely
 				// produce a higher vibration in the motor
 				float magnitude = 1 / (transform.position - monster.transform.position).magnitude;
-				motorVals [right] += ratioToFront * magnitude;
+				motorVals [rear] += ratioToFront * magnitude;
 				motorVals [front] += ratioToRear * magnitude;
 			}
 		}
