@@ -84,9 +84,9 @@ public class MotorManager : MonoBehaviour {
 
 				float lowerDeltaAngle = (angle) - (angles[higherIndex]);
                 float sum = lowerDeltaAngle + higherDeltaAngle;
-                float lowerPercent = (float)lowerDeltaAngle / (float)sum;
-                float higherPercent = (float)higherDeltaAngle / (float)(sum);
-                float dropOff = 1f / (float)(transform.position - monster.transform.position).magnitude;
+                float lowerPercent = lowerDeltaAngle / sum;
+                float higherPercent = higherDeltaAngle / sum;
+                float dropOff = 1f / (transform.position - monster.transform.position).magnitude;
 
                 motorVals[higherIndex] += higherPercent * dropOff;
                 motorVals[lowerIndex] += lowerPercent * dropOff;
