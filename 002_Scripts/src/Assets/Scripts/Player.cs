@@ -120,18 +120,18 @@ public class Player : MonoBehaviour
 
         Vector3 euler = transform.eulerAngles;
         transform.Rotate(transform.forward, attackConeAngle / 2.0f);
-        Vector3 data = transform.position + transform.up * maxAttackDistance;
+        Vector3 firstLineEnd = transform.position + transform.up * maxAttackDistance;
 
         transform.eulerAngles = euler;
 
         transform.Rotate(transform.forward, 360.0f - attackConeAngle / 2.0f);
-        Vector3 data2 = transform.position + transform.up * maxAttackDistance;
+        Vector3 secondLineEnd = transform.position + transform.up * maxAttackDistance;
 
         transform.eulerAngles = euler;
         Debug.Log("data2");
-        Debug.Log(data);
-        Debug.Log(data2);
-        attackData.Add(new PlayerAttackData(data, data2, Time.time));
+        Debug.Log(firstLineEnd);
+        Debug.Log(secondLineEnd);
+        attackData.Add(new PlayerAttackData(firstLineEnd, secondLineEnd, Time.time));
     }
 
     void OnDrawGizmos()
