@@ -160,10 +160,10 @@ public class PlayerAttackData
     public Vector3 firstLineEnd;
     public Vector3 secondLineEnd;
     public float startTime;
-    public PlayerAttackData(Vector3 pFirstLineEnd, Vector3 pSecondLindEnd, float pStartTime)
+    public PlayerAttackData(Vector3 pFirstLineEnd, Vector3 pSecondLineEnd, float pStartTime)
     {
         firstLineEnd = pFirstLineEnd;
-        secondLineEnd = pSecondLindEnd;
+        secondLineEnd = pSecondLineEnd;
         startTime = pStartTime;
     }
 }
